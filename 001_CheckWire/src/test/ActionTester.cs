@@ -127,8 +127,8 @@ namespace CheckWire.test
 			string file1 = "f1.txt";
 			string file2 = "f2.txt";
 			
-			string f1 = dir + @"\" + file1;
-			string f2 = dir + @"\" + file2;
+			string f1 = dir + "/" + file1;
+			string f2 = dir + "/" + file2;
 			
 			TestUtil.CreateFile(f1);
 			TestUtil.CreateFile(f2);
@@ -196,8 +196,8 @@ namespace CheckWire.test
 			string file1 = "f1.txt";
 			string file2 = "f2.txt";
 			
-			string f1 = dir + @"\" + file1;
-			string f2 = dir + @"\" + file2;
+			string f1 = dir + "/" + file1;
+			string f2 = dir + "/" + file2;
 			
 			TestUtil.CreateFile(f1);
 			TestUtil.CreateFile(f2);

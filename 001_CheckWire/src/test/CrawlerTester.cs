@@ -58,16 +58,16 @@ namespace CheckWire.test
 		[Test]
 		public void CrawlerTargetConfig()
 		{
-			string targ1 = @"c:\sdsd\mordf";
+			string targ1 = "c:/sdsd/mordf";
 			string targ2 = "marklar";
 
 			Assertion.AssertEquals("Should have 0 targets",0,crawl.GetTargets().Count); 
 			ActionTarget t1 = new ActionTarget(new FileInfo(targ1));
 			crawl.AddTarget(t1);
 			Assertion.AssertEquals("Should have 1 target",1,crawl.GetTargets().Count); 
-			// Trailing spaces in the path give the same FullName, so this target counts as a
+			// A redundant "." in the path gives the same FullName, so this target counts as a
 			// duplicate.
-			ActionTarget t2 = new ActionTarget(new FileInfo(targ1 + "    "));
+			ActionTarget t2 = new ActionTarget(new FileInfo("c:/sdsd/./mordf"));
 			crawl.AddTarget(t2);
 			Assertion.AssertEquals("Should have 1 target after dup add with spaces",1,crawl.GetTargets().Count); 
 			crawl.AddTarget(null);
@@ -96,8 +96,8 @@ namespace CheckWire.test
 			TestUtil.CreateDirectory(t1dir);
 			string t1 = "f1.txt";
 			string t2 = "f2.txt";
-			TestUtil.CreateFile(t1dir + "\\" + t1);
-			TestUtil.CreateFile(t1dir + "\\" + t2);
+			TestUtil.CreateFile(t1dir + "/" + t1);
+			TestUtil.CreateFile(t1dir + "/" + t2);
 
 			single_crawl.AddTarget(new ActionTarget(new DirectoryInfo(t1dir)));
 
@@ -105,7 +105,7 @@ namespace CheckWire.test
 			Assertion.AssertEquals("crawl count = 3 for new test dir",3,single_crawl.ExecuteCrawler());
 
 			// Add a single file exclusion
-			ConfigManager.Instance.AddExclusion(new StringExclusion((new FileInfo(t1dir + "\\" + t2)).FullName));
+			ConfigManager.Instance.AddExclusion(new StringExclusion((new FileInfo(t1dir + "/" + t2)).FullName));
 			// The excluded file is skipped and not counted: 3 - 1 = 2.
 			Assertion.AssertEquals("crawl count = 2 for new test dir (file exclusion)",2,single_crawl.ExecuteCrawler());
 
@@ -132,8 +132,8 @@ namespace CheckWire.test
 			TestUtil.CreateDirectory(t1dir);
 			string t1 = "f1.txt";
 			string t2 = "f2.txt";
-			string full_t1 = t1dir + "\\" + t1;
-			string full_t2 = t1dir + "\\" + t2;
+			string full_t1 = t1dir + "/" + t1;
+			string full_t2 = t1dir + "/" + t2;
 			TestUtil.CreateFile(full_t1);
 
 			single_crawl.AddTarget(new ActionTarget(new DirectoryInfo(t1dir)));
@@ -189,7 +189,7 @@ namespace CheckWire.test
 			TestUtil.CreateDirectory(Path.Combine(t1dir,"sub1"));
 			TestUtil.CreateDirectory(Path.Combine(t1dir,"sub2"));
 			string t1 = "f1.txt";
-			string full_t1 = t1dir + "\\" + t1;
+			string full_t1 = t1dir + "/" + t1;
 			TestUtil.CreateFile(full_t1);
 			single_crawl.AddTarget(new ActionTarget(new DirectoryInfo(t1dir)));
 
@@ -240,13 +240,13 @@ namespace CheckWire.test
 			// this creates a file to be deleted
 			string t1 = "f1.txt";
 			// full path fiel name
-			string full_t1 = t1dir + "\\" + t1;
+			string full_t1 = t1dir + "/" + t1;
 			// this creates a second dir to be excluded
-			string t2dir = t1dir +"\\"+"d2";
+			string t2dir = t1dir +"/"+"d2";
 			// this create a second file to move around
 			string t2 = "f2.txt";
 			// full path file name
-			string full_t2 = t2dir + "\\" + t2;
+			string full_t2 = t2dir + "/" + t2;
 			
 			// prepare test dirs and files
 			TestUtil.CreateDirectory(t1dir);

@@ -13,6 +13,7 @@ namespace CheckWire.test
 	public class ExlusionTester
 	{
 		[Test]
+		[Explicit("Mono cannot keep the System attribute on Linux; TestReadOnlyAttrExclusion runs here")]
 		public void TestAttrExclusion()
 		{
 			string fname = "towelly.txt";
@@ -32,6 +33,16 @@ namespace CheckWire.test
 			// A match needs the System flag to be present and ignores any extra flags.
 			finfo.Attributes = FileAttributes.System|FileAttributes.ReadOnly;
 			Assertion.Assert("Should now be excluded with sys and RO attr",exc_attr.ExcludeMatch(target));
+		}
+
+		[Test]
+		public void TestReadOnlyAttrExclusion()
+		{
+			FileInfo finfo = new FileInfo(TestUtil.CreateFile("readonly.txt"));
+			AttributeExclusion exc_attr = new AttributeExclusion(FileAttributes.ReadOnly);
+			Assertion.Assert("Should not be excluded", !exc_attr.ExcludeMatch(new ActionTarget(finfo)));
+			TestUtil.MakeReadOnly(finfo);
+			Assertion.Assert("Should now be excluded with RO attr", exc_attr.ExcludeMatch(new ActionTarget(finfo)));
 		}
 
 		[Test]
