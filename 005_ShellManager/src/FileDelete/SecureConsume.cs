@@ -79,7 +79,7 @@ namespace FileDelete {
 				Trace.WriteLine ("Free space on drive = "+start_space);
 
 				//Create a file name I doubt exists
-				file = new FileInfo (_drive_letter+@"\"+Guid.NewGuid().ToString()+".tmp");
+				file = new FileInfo (_drive_letter+Path.DirectorySeparatorChar+Guid.NewGuid().ToString()+".tmp");
 				Trace.WriteLine( "Filename = "+file.FullName );
 
                 // Bytes written per pass. The tests rely on this size: a run canceled at its first
