@@ -20,33 +20,59 @@ compile() {
 for dll in stubs/*.c; do
 	gcc -shared -fPIC -O2 -o "$OUT/lib$(basename "$dll" .c).so" "$dll"
 done
+# The stand-in browser, on PATH for the tests.
+gcc -O2 -DIEXPLORE -o "$OUT/iexplore.exe" stubs/wininet.c
 cp 001_CheckWire/CheckWire.dll.config "$OUT/"
+
+# resource RESX NAME: compiles a .resx and gives the option that embeds it as NAME.resources.
+resource() {
+	resgen "$1" "$OUT/obj/$2.resources" > /dev/null
+	echo "-resource:$OUT/obj/$2.resources,$2.resources"
+}
+mkdir -p "$OUT/obj"
+SHM=005_ShellManager/src
+FORMS="-r:System.Windows.Forms -r:System.Drawing"
 
 compile library CheckWire.dll "-r:$NUNIT" \
 	$(find 001_CheckWire/src -name '*.cs' ! -name CheckWire.cs) stubs/test/Assertion.cs
 compile exe CheckWireConsole.exe "-r:$OUT/CheckWire.dll" 001_CheckWire/src/CheckWire.cs
 compile exe Configuration.exe "-r:$NUNIT -r:System.Xml" \
 	$(find 002_Configuration/src -name '*.cs') stubs/test/Assertion.cs
-compile exe FileDelete.exe "-r:$OUT/CheckWire.dll -r:$NUNIT -r:System.Windows.Forms -r:System.Drawing" \
-	$(find 005_ShellManager/src/FileDelete -name '*.cs') stubs/test/Assertion.cs
+compile exe FileDelete.exe "-r:$OUT/CheckWire.dll -r:$NUNIT $FORMS $(resource $SHM/FileDelete/Welcome.resx FileDelete.Welcome)" \
+	$(find $SHM/FileDelete -name '*.cs') stubs/test/Assertion.cs
+compile library SectionSelector.dll "$FORMS $(resource $SHM/SectionSelector/SectionSelector.resx SectionSelector.SectionSelector)" \
+	$SHM/SectionSelector/*.cs
+compile library System.DirectoryServices.dll "" stubs/DirectoryServices/*.cs
+compile library ShellManager.dll "-r:$OUT/CheckWire.dll -r:$OUT/Configuration.exe -r:$OUT/System.DirectoryServices.dll \
+	-r:$NUNIT -r:System.Xml $FORMS $(resource $SHM/ShellManager/Confirmation.resx ShellManager.Confirmation) \
+	$(resource $SHM/ShellManager/Status.resx ShellManager.Status) $(resource $SHM/ShellManager/ImageFactory.resx ShellManager.ImageFactory)" \
+	$(find $SHM/ShellManager -name '*.cs') stubs/UrlHistory.cs stubs/test/Assertion.cs
 cp 002_Configuration/config.xml "$OUT/"
 cp "$NUNIT" "$OUT/"
 
 [ "$1" = test ] || exit 0
 
 # The stand-in machine: drives are folders named "X:" in the working folder.
+# The stand-in user's profile sits in the profiles folder of drive C:, beside one that is no
+# user's; HOME and the registry are new for every run.
+rm -rf "$RUN/C:" "$RUN/c:"
+export USERPROFILE="$RUN/C:/Documents and Settings/tester"
+export SystemRoot="$RUN/C:/WINDOWS" ProgramFiles="$RUN/C:/Program Files"
+mkdir -p "$USERPROFILE/Local Settings/Temporary Internet Files" "$RUN/C:/Documents and Settings/All Users" "$SystemRoot" "$ProgramFiles"
+export HOME=$(mktemp -d)
+export MONO_REGISTRY_PATH=$HOME/registry
+export PATH="$OUT:$PATH"
 # A small tmpfs on e: keeps its free space exact for the consume tests; as root the test run
 # mounts one, and empties e: before every run.
-mkdir -p "$RUN/C:" "$RUN/e:"
+mkdir -p "$RUN/e:"
 if [ "$(id -u)" = 0 ] && ! mountpoint -q "$RUN/e:"; then
 	mount -t tmpfs -o size=48m tmpfs "$RUN/e:"
 fi
 rm -rf "$RUN/e:"/*
 export MONO_IOMAP=all
-export MONO_REGISTRY_PATH=$(mktemp -d)
 cd "$RUN"
 nunit-console -nologo -noshadow -labels -xml="$OUT/TestResult.xml" \
-	"$OUT/CheckWire.dll" "$OUT/Configuration.exe" "$OUT/FileDelete.exe" || status=$?
+	"$OUT/CheckWire.dll" "$OUT/Configuration.exe" "$OUT/FileDelete.exe" "$OUT/ShellManager.dll" || status=$?
 # The last line counts the tests from NUnit's result.
 set -- $(sed -n 's/.*<test-results [^>]* total="\([0-9]*\)" errors="\([0-9]*\)" failures="\([0-9]*\)".* inconclusive="\([0-9]*\)".*/\1 \2 \3 \4/p' "$OUT/TestResult.xml")
 echo "$(($1 - $2 - $3 - $4)) passed, $(($2 + $3)) failed"

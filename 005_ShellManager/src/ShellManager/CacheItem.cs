@@ -203,6 +203,7 @@ namespace ShellManager {
     public class Cookie : CacheItem {
         private string _Identifier;
         public Cookie(CacheEntry entry) : base(entry) {
+            ReadCookie();
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.DirectoryServices;
-using Janus.Windows.GridEX;
 
 using System.Xml.Serialization;
 using System.Text;

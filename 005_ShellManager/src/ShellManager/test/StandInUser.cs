@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using Microsoft.Win32;
+using NUnit.Framework;
+
+namespace ShellManager
+{
+	/// <summary>
+	/// Leaves behind, before ShellManager's tests run, what a stand-in user of the browser and
+	/// the shell would: a cookie, a cached page and its history entry, a recent document, a
+	/// typed URL and a Run entry.
+	/// </summary>
+	[SetUpFixture]
+	public class StandInUser
+	{
+		public const string SITE = "http://www.site.example/index.htm";
+
+		[DllImport("wininet.dll", CharSet=CharSet.Ansi)]
+		private static extern bool CommitUrlCacheEntryA(string url, string local_file, long expire, long modified,
+			int type, IntPtr header, int header_size, string extension, string original_url);
+
+		[SetUp]
+		public void Browse()
+		{
+			string profile = Environment.GetEnvironmentVariable("USERPROFILE");
+			string user = Path.GetFileName(profile);
+			Directory.CreateDirectory(Path.Combine(profile, "Recent"));
+			File.WriteAllText(Path.Combine(profile, "Recent/letter.txt"), "recent");
+			Directory.CreateDirectory(Path.Combine(profile, "Cookies"));
+			string cookie = Path.Combine(profile, "Cookies/" + user + "@site[1].txt");
+			File.WriteAllText(cookie, "id\n1234\nsite.example/\n");
+			string page = Path.Combine(profile, "Local Settings/Temporary Internet Files/index[1].htm");
+			File.WriteAllText(page, "<html></html>");
+			CommitUrlCacheEntryA("Cookie:" + user + "@site.example/", cookie, 0, 0, 0, IntPtr.Zero, 0, null, null);
+			CommitUrlCacheEntryA(SITE, page, 0, 0, 0, IntPtr.Zero, 0, null, null);
+			CommitUrlCacheEntryA("Visited: " + user + "@" + SITE, "", 0, 0, 0, IntPtr.Zero, 0, null, null);
+			Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\TypedURLs").SetValue("url1", SITE);
+			RegistryKey run = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\RunMRU");
+			run.SetValue("a", "notepad\\1");
+			run.SetValue("MRUList", "a");
+		}
+	}
+}
