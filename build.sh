@@ -47,6 +47,8 @@ compile library ShellManager.dll "-r:$OUT/CheckWire.dll -r:$OUT/Configuration.ex
 	-r:$NUNIT -r:System.Xml $FORMS $(resource $SHM/ShellManager/Confirmation.resx ShellManager.Confirmation) \
 	$(resource $SHM/ShellManager/Status.resx ShellManager.Status) $(resource $SHM/ShellManager/ImageFactory.resx ShellManager.ImageFactory)" \
 	$(find $SHM/ShellManager -name '*.cs') stubs/UrlHistory.cs stubs/test/Assertion.cs
+compile library ProfileLib.dll "-r:$OUT/CheckWire.dll -r:$OUT/ShellManager.dll -r:$NUNIT" \
+	$(find 003_ProfileLib/src -name '*.cs') stubs/test/Assertion.cs
 cp 002_Configuration/config.xml "$OUT/"
 cp "$NUNIT" "$OUT/"
 
@@ -72,7 +74,7 @@ rm -rf "$RUN/e:"/*
 export MONO_IOMAP=all
 cd "$RUN"
 nunit-console -nologo -noshadow -labels -xml="$OUT/TestResult.xml" \
-	"$OUT/CheckWire.dll" "$OUT/Configuration.exe" "$OUT/FileDelete.exe" "$OUT/ShellManager.dll" || status=$?
+	"$OUT/CheckWire.dll" "$OUT/Configuration.exe" "$OUT/FileDelete.exe" "$OUT/ShellManager.dll" "$OUT/ProfileLib.dll" || status=$?
 # The last line counts the tests from NUnit's result.
 set -- $(sed -n 's/.*<test-results [^>]* total="\([0-9]*\)" errors="\([0-9]*\)" failures="\([0-9]*\)".* inconclusive="\([0-9]*\)".*/\1 \2 \3 \4/p' "$OUT/TestResult.xml")
 echo "$(($1 - $2 - $3 - $4)) passed, $(($2 + $3)) failed"

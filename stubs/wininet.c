@@ -8,11 +8,13 @@
  * visit to its URL (a history entry and a cached page), stays open a bounded time and ends
  * when killed. */
 #include <errno.h>
+#include <fcntl.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
+#include <sys/file.h>
 #include <sys/stat.h>
 #include <time.h>
 #include <unistd.h>
@@ -85,6 +87,17 @@ static void write_index(entry *entries, int count)
 	for (i = 0; i < count; i++)
 		fprintf(f, "%s\t%s\t%ld\n", entries[i].source, entries[i].local, entries[i].accessed);
 	fclose(f);
+}
+
+/* Holds the index for one change against other processes; close the result to let it go. */
+static int lock_index(void)
+{
+	char path[4096];
+	int fd;
+	cache_path(path, sizeof path, "/index.dat");
+	if ((fd = open(path, O_RDWR | O_CREAT, 0644)) >= 0)
+		flock(fd, LOCK_EX);
+	return fd;
 }
 
 static void free_entries(entry *entries, int count)
@@ -162,11 +175,14 @@ int CommitUrlCacheEntryA(const char *url, const char *local_file, FILETIME expir
 	uint32_t type, const char *header, uint32_t header_len, const char *extension, const char *original)
 {
 	static entry entries[MAX_ENTRIES];
-	int count = read_index(entries), i;
+	int lock = lock_index(), count = read_index(entries), i;
 	for (i = 0; i < count && strcmp(entries[i].source, url) != 0; i++)
 		;
-	if (i == MAX_ENTRIES)
+	if (i == MAX_ENTRIES) {
+		free_entries(entries, count);
+		close(lock);
 		return 0;
+	}
 	if (i == count) {
 		entries[count].source = strdup(url);
 		entries[count++].local = strdup(local_file ? local_file : "");
@@ -174,6 +190,7 @@ int CommitUrlCacheEntryA(const char *url, const char *local_file, FILETIME expir
 	entries[i].accessed = time(NULL);
 	write_index(entries, count);
 	free_entries(entries, count);
+	close(lock);
 	return 1;
 }
 
@@ -182,7 +199,7 @@ int DeleteUrlCacheEntryW(const uint16_t *url)
 {
 	static entry entries[MAX_ENTRIES];
 	char name[8192];
-	int count = read_index(entries), i, j, found = 0;
+	int lock = lock_index(), count = read_index(entries), i, j, found = 0;
 	for (i = 0; url[i] && i < (int)sizeof name - 1; i++)
 		name[i] = (char)url[i];
 	name[i] = 0;
@@ -199,6 +216,7 @@ int DeleteUrlCacheEntryW(const uint16_t *url)
 	if (found)
 		write_index(entries, j);
 	free_entries(entries, j);
+	close(lock);
 	errno = ERROR_FILE_NOT_FOUND;
 	return found;
 }

@@ -22,7 +22,7 @@ namespace ProfileLib.test
 							} catch (Exception) {}
 
 							// in case it did exist, make sure the desktop isnt there
-							string path = @"C:\Documents and Settings\" + username;
+							string path = "C:/Documents and Settings/" + username;
 							TestUtil.DeleteDirectory(path);
 				
 							// get list of profiles before create
