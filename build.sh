@@ -49,6 +49,8 @@ compile library ShellManager.dll "-r:$OUT/CheckWire.dll -r:$OUT/Configuration.ex
 	$(find $SHM/ShellManager -name '*.cs') stubs/UrlHistory.cs stubs/test/Assertion.cs
 compile library ProfileLib.dll "-r:$OUT/CheckWire.dll -r:$OUT/ShellManager.dll -r:$NUNIT" \
 	$(find 003_ProfileLib/src -name '*.cs') stubs/test/Assertion.cs
+compile library SanitizeLib.dll "-r:$OUT/CheckWire.dll -r:$OUT/Configuration.exe -r:$OUT/FileDelete.exe \
+	-r:$OUT/ShellManager.dll -r:$OUT/ProfileLib.dll -r:$NUNIT" $(find 004_SanitizeLib/src -name '*.cs') stubs/test/Assertion.cs
 cp 002_Configuration/config.xml "$OUT/"
 cp "$NUNIT" "$OUT/"
 
@@ -74,7 +76,7 @@ rm -rf "$RUN/e:"/*
 export MONO_IOMAP=all
 cd "$RUN"
 nunit-console -nologo -noshadow -labels -xml="$OUT/TestResult.xml" \
-	"$OUT/CheckWire.dll" "$OUT/Configuration.exe" "$OUT/FileDelete.exe" "$OUT/ShellManager.dll" "$OUT/ProfileLib.dll" || status=$?
+	"$OUT/CheckWire.dll" "$OUT/Configuration.exe" "$OUT/FileDelete.exe" "$OUT/ShellManager.dll" "$OUT/ProfileLib.dll" "$OUT/SanitizeLib.dll" || status=$?
 # The last line counts the tests from NUnit's result.
 set -- $(sed -n 's/.*<test-results [^>]* total="\([0-9]*\)" errors="\([0-9]*\)" failures="\([0-9]*\)".* inconclusive="\([0-9]*\)".*/\1 \2 \3 \4/p' "$OUT/TestResult.xml")
 echo "$(($1 - $2 - $3 - $4)) passed, $(($2 + $3)) failed"

@@ -38,10 +38,6 @@ namespace SanitizeLib
 			{
 				OnEvent(new ActionEventInfo("Starting", "", "Sanitize", ActionStatus.RUNNING) , BeforeSanitize);
 
-				// Must run before SanitizeType so the configured extensions are already in
-				// type_init.
-				UpdateWithConfigTypes(type_init);
-
 				// clean out old news (agent recycles only the primary drive,
 				// but, new space may have been comsumed)
 				SanitizeTrashCan();
@@ -264,6 +260,9 @@ namespace SanitizeLib
 				return;
 
 			OnEvent(new ActionEventInfo("Starting", "", "Sanitize Types", ActionStatus.RUNNING) , BeforeOperation);
+
+			// The configured extensions join type_init before the search.
+			UpdateWithConfigTypes(init);
 
 			// First find all file types undernearth the targets
 			if (init != null && init.Targets != null && init.Targets.Count > 0)

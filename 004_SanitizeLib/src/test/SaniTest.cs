@@ -148,6 +148,7 @@ namespace SanitizeLib.test
 		/// Creates and deletes real files on c:, so it needs write access there.
 		/// </summary>
 		[Test]
+		[Explicit("Under Mono DirectoryInfo(drive).Root is \"/\", so SanitizeType on a drive crawls the whole machine")]
 		public void TypeWipeTest()
 		{
 			TypeWipeInit t = new TypeWipeInit();

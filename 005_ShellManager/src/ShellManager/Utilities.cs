@@ -35,6 +35,9 @@ namespace ShellManager
 		[DllImport("wininet.dll", CharSet=CharSet.Unicode, SetLastError=true)]
 		public static extern bool DeleteUrlCacheEntryW(string url);
 
+		[DllImport("shell32.dll", CharSet=CharSet.Ansi)]
+		public static extern int SHEmptyRecycleBin(int hwnd, string root_path, int flags);
+
 		/// <summary>
 		/// The registered domain of the site: "www.site.com" gives "site.com"; a dotted number
 		/// stays whole.
@@ -159,6 +162,23 @@ namespace ShellManager
 		public void DeleteProtectedStorageHistory()
 		{
 			Registry.CurrentUser.DeleteSubKeyTree(PROTECTED_STORAGE, false);
+		}
+
+		/// <summary>
+		/// Deletes the browser and Run histories of the user whose key in HKEY_USERS is named,
+		/// or of every user for null.
+		/// </summary>
+		public void CleanAllUsersRegistry(string user)
+		{
+			string[] users = user == null ? Registry.Users.GetSubKeyNames() : new string[] { user };
+			foreach (string name in users)
+			{
+				using (RegistryKey hive = Registry.Users.OpenSubKey(name, true))
+				{
+					foreach (string key in new string[] { TYPED_URLS, RUN_MRU, PASSWORDS, PROTECTED_STORAGE })
+						hive.DeleteSubKeyTree(key, false);
+				}
+			}
 		}
 
 		public void Navigate(string url)
