@@ -14,8 +14,6 @@ namespace ShellManager
 	[SetUpFixture]
 	public class StandInUser
 	{
-		public const string SITE = "http://www.site.example/index.htm";
-
 		[DllImport("wininet.dll", CharSet=CharSet.Ansi)]
 		private static extern bool CommitUrlCacheEntryA(string url, string local_file, long expire, long modified,
 			int type, IntPtr header, int header_size, string extension, string original_url);
@@ -24,21 +22,31 @@ namespace ShellManager
 		public void Browse()
 		{
 			string profile = Environment.GetEnvironmentVariable("USERPROFILE");
-			string user = Path.GetFileName(profile);
 			Directory.CreateDirectory(Path.Combine(profile, "Recent"));
 			File.WriteAllText(Path.Combine(profile, "Recent/letter.txt"), "recent");
-			Directory.CreateDirectory(Path.Combine(profile, "Cookies"));
-			string cookie = Path.Combine(profile, "Cookies/" + user + "@site[1].txt");
-			File.WriteAllText(cookie, "id\n1234\nsite.example/\n");
-			string page = Path.Combine(profile, "Local Settings/Temporary Internet Files/index[1].htm");
-			File.WriteAllText(page, "<html></html>");
-			CommitUrlCacheEntryA("Cookie:" + user + "@site.example/", cookie, 0, 0, 0, IntPtr.Zero, 0, null, null);
-			CommitUrlCacheEntryA(SITE, page, 0, 0, 0, IntPtr.Zero, 0, null, null);
-			CommitUrlCacheEntryA("Visited: " + user + "@" + SITE, "", 0, 0, 0, IntPtr.Zero, 0, null, null);
-			Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\TypedURLs").SetValue("url1", SITE);
+			LeaveTracks("www.site.example");
+			Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\TypedURLs").SetValue("url1", "http://www.site.example/");
 			RegistryKey run = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\RunMRU");
 			run.SetValue("a", "notepad\\1");
 			run.SetValue("MRUList", "a");
+		}
+
+		/// <summary>
+		/// Puts a cookie, a cached page and its history entry of the host in the browser's cache.
+		/// </summary>
+		public static void LeaveTracks(string host)
+		{
+			string profile = Environment.GetEnvironmentVariable("USERPROFILE");
+			string user = Path.GetFileName(profile);
+			string site = "http://" + host + "/index.htm";
+			Directory.CreateDirectory(Path.Combine(profile, "Cookies"));
+			string cookie = Path.Combine(profile, "Cookies/" + user + "@" + host + "[1].txt");
+			File.WriteAllText(cookie, "id\n1234\n" + host + "/\n");
+			string page = Path.Combine(profile, "Local Settings/Temporary Internet Files/" + host + "[1].htm");
+			File.WriteAllText(page, "<html></html>");
+			CommitUrlCacheEntryA("Cookie:" + user + "@" + host + "/", cookie, 0, 0, 0, IntPtr.Zero, 0, null, null);
+			CommitUrlCacheEntryA(site, page, 0, 0, 0, IntPtr.Zero, 0, null, null);
+			CommitUrlCacheEntryA("Visited: " + user + "@" + site, "", 0, 0, 0, IntPtr.Zero, 0, null, null);
 		}
 	}
 }

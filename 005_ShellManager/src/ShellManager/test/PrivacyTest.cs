@@ -1,0 +1,58 @@
+using System.IO;
+using NUnit.Framework;
+
+namespace ShellManager
+{
+	[TestFixture]
+	public class PrivacyTest
+	{
+		[Test]
+		public void WebTrackDelete()
+		{
+			StandInUser.LeaveTracks("www.gone.example");
+			WebTrack gone = null;
+			foreach (WebTrack track in new Utilities().GetWebTracks())
+				if (track.Name == "gone.example")
+					gone = track;
+			Assertion.AssertEquals("Cookie, page and history", 3, gone.CacheItems.Count);
+			gone.Delete();
+			foreach (CacheItem item in gone.CacheItems)
+				Assertion.Assert("File should be gone " + item.Name, item.Name == "" || !File.Exists(item.Name));
+			foreach (CacheEntry entry in CacheEntry.GetEntries(null))
+				Assertion.Assert("Entry should be gone " + entry.SourceUrlName, entry.SourceUrlName.IndexOf("gone.example") < 0);
+		}
+
+		[Test]
+		public void PasswordVault()
+		{
+			string file = Path.GetFullPath("vault.dat");
+			string site = "http://www.bank.example/login";
+			PasswordDatabase vault = new PasswordDatabase();
+			PasswordEntry entry = new PasswordEntry();
+			entry.Site = "www.bank.example";
+			entry.RandomizePassword(12);
+			vault.Passwords.Add(entry);
+			vault.Save("key", file);
+
+			PasswordDatabase loaded = new PasswordDatabase();
+			loaded.Load("key", file);
+			Assertion.Assert("Same password loads the entries", loaded.RefersToSite(site));
+			PasswordDatabase wrong = new PasswordDatabase();
+			wrong.Load("not the key", file);
+			Assertion.Assert("Wrong password loads nothing", !wrong.RefersToSite(site));
+			loaded.Lock("key");
+			Assertion.Assert("Lock clears the entries", !loaded.Unlocked);
+		}
+
+		[Test]
+		public void PopupList()
+		{
+			PopupControlList popups = new PopupControlList();
+			popups.VisitSite("http://www.popups.example/page");
+			Assertion.Assert("Blocked by default", popups.IsSiteBlocked("http://ads.popups.example/"));
+			popups["http://www.popups.example/"].Allow = true;
+			Assertion.Assert("Allowed site", !popups.IsSiteBlocked("http://ads.popups.example/"));
+			Assertion.AssertEquals("popups.example", popups.Sites[0].Site);
+		}
+	}
+}
