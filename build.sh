@@ -40,13 +40,15 @@ compile exe Configuration.exe "-r:$NUNIT -r:System.Xml" \
 	$(find 002_Configuration/src -name '*.cs') stubs/test/Assertion.cs
 compile exe FileDelete.exe "-r:$OUT/CheckWire.dll -r:$NUNIT $FORMS $(resource $SHM/FileDelete/Welcome.resx FileDelete.Welcome)" \
 	$(find $SHM/FileDelete -name '*.cs') stubs/test/Assertion.cs
-compile library SectionSelector.dll "$FORMS $(resource $SHM/SectionSelector/SectionSelector.resx SectionSelector.SectionSelector)" \
-	$SHM/SectionSelector/*.cs
+compile library SectionSelector.dll "-r:$NUNIT $FORMS $(resource $SHM/SectionSelector/SectionSelector.resx SectionSelector.SectionSelector)" \
+	$(find $SHM/SectionSelector -name '*.cs') stubs/test/Assertion.cs
 compile library System.DirectoryServices.dll "" stubs/DirectoryServices/*.cs
 compile library ShellManager.dll "-r:$OUT/CheckWire.dll -r:$OUT/Configuration.exe -r:$OUT/System.DirectoryServices.dll \
 	-r:$NUNIT -r:System.Xml $FORMS $(resource $SHM/ShellManager/Confirmation.resx ShellManager.Confirmation) \
 	$(resource $SHM/ShellManager/Status.resx ShellManager.Status) $(resource $SHM/ShellManager/ImageFactory.resx ShellManager.ImageFactory)" \
 	$(find $SHM/ShellManager -name '*.cs') stubs/UrlHistory.cs stubs/test/Assertion.cs
+compile winexe Example.exe "-r:$OUT/FileDelete.exe -r:$OUT/SectionSelector.dll -r:$OUT/ShellManager.dll $FORMS" \
+	005_ShellManager/example/Example.cs
 compile library ProfileLib.dll "-r:$OUT/CheckWire.dll -r:$OUT/ShellManager.dll -r:$NUNIT" \
 	$(find 003_ProfileLib/src -name '*.cs') stubs/test/Assertion.cs
 compile library SanitizeLib.dll "-r:$OUT/CheckWire.dll -r:$OUT/Configuration.exe -r:$OUT/FileDelete.exe \
@@ -76,7 +78,7 @@ rm -rf "$RUN/e:"/*
 export MONO_IOMAP=all
 cd "$RUN"
 nunit-console -nologo -noshadow -labels -xml="$OUT/TestResult.xml" \
-	"$OUT/CheckWire.dll" "$OUT/Configuration.exe" "$OUT/FileDelete.exe" "$OUT/ShellManager.dll" "$OUT/ProfileLib.dll" "$OUT/SanitizeLib.dll" || status=$?
+	"$OUT/CheckWire.dll" "$OUT/Configuration.exe" "$OUT/FileDelete.exe" "$OUT/SectionSelector.dll" "$OUT/ShellManager.dll" "$OUT/ProfileLib.dll" "$OUT/SanitizeLib.dll" || status=$?
 # The last line counts the tests from NUnit's result.
 set -- $(sed -n 's/.*<test-results [^>]* total="\([0-9]*\)" errors="\([0-9]*\)" failures="\([0-9]*\)".* inconclusive="\([0-9]*\)".*/\1 \2 \3 \4/p' "$OUT/TestResult.xml")
 echo "$(($1 - $2 - $3 - $4)) passed, $(($2 + $3)) failed"
