@@ -1,13 +1,12 @@
 #!/bin/bash
-# Builds every assembly into build/; "bash build.sh test" then runs every test in build/run,
-# the stand-in Windows machine's working folder (see README.md).
+# Builds every assembly into build/; "bash build.sh test" then runs every test in build/, which
+# is also the stand-in Windows machine's working folder (see README.md).
 set -e
 cd "$(dirname "$0")"
 TOP=$(pwd)
 OUT=$TOP/build
-RUN=$OUT
 NUNIT=/usr/lib/cli/nunit.framework-2.6.3/nunit.framework.dll
-mkdir -p "$OUT" "$RUN"
+mkdir -p "$OUT"
 
 # compile TARGET OUTPUT REFERENCES SOURCES...
 compile() {
@@ -61,22 +60,22 @@ cp "$NUNIT" "$OUT/"
 # The stand-in machine: drives are folders named "X:" in the working folder.
 # The stand-in user's profile sits in the profiles folder of drive C:, beside one that is no
 # user's; HOME and the registry are new for every run.
-rm -rf "$RUN/C:" "$RUN/c:"
-export USERPROFILE="$RUN/C:/Documents and Settings/tester"
-export SystemRoot="$RUN/C:/WINDOWS" ProgramFiles="$RUN/C:/Program Files"
-mkdir -p "$USERPROFILE/Local Settings/Temporary Internet Files" "$RUN/C:/Documents and Settings/All Users" "$SystemRoot" "$ProgramFiles"
+rm -rf "$OUT/C:" "$OUT/c:"
+export USERPROFILE="$OUT/C:/Documents and Settings/tester"
+export SystemRoot="$OUT/C:/WINDOWS" ProgramFiles="$OUT/C:/Program Files"
+mkdir -p "$USERPROFILE/Local Settings/Temporary Internet Files" "$OUT/C:/Documents and Settings/All Users" "$SystemRoot" "$ProgramFiles"
 export HOME=$(mktemp -d)
 export MONO_REGISTRY_PATH=$HOME/registry
 export PATH="$OUT:$PATH"
 # A small tmpfs on e: keeps its free space exact for the consume tests; as root the test run
 # mounts one, and empties e: before every run.
-mkdir -p "$RUN/e:"
-if [ "$(id -u)" = 0 ] && ! mountpoint -q "$RUN/e:"; then
-	mount -t tmpfs -o size=48m tmpfs "$RUN/e:"
+mkdir -p "$OUT/e:"
+if [ "$(id -u)" = 0 ] && ! mountpoint -q "$OUT/e:"; then
+	mount -t tmpfs -o size=48m tmpfs "$OUT/e:"
 fi
-rm -rf "$RUN/e:"/*
+rm -rf "$OUT/e:"/*
 export MONO_IOMAP=all
-cd "$RUN"
+cd "$OUT"
 nunit-console -nologo -noshadow -labels -xml="$OUT/TestResult.xml" \
 	"$OUT/CheckWire.dll" "$OUT/Configuration.exe" "$OUT/FileDelete.exe" "$OUT/SectionSelector.dll" "$OUT/ShellManager.dll" "$OUT/ProfileLib.dll" "$OUT/SanitizeLib.dll" || status=$?
 # The last line counts the tests from NUnit's result.
