@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using Microsoft.Win32;
 using NUnit.Framework;
 
 namespace ShellManager
@@ -20,6 +22,23 @@ namespace ShellManager
 				Assertion.Assert("File should be gone " + item.Name, item.Name == "" || !File.Exists(item.Name));
 			foreach (CacheEntry entry in CacheEntry.GetEntries(null))
 				Assertion.Assert("Entry should be gone " + entry.SourceUrlName, entry.SourceUrlName.IndexOf("gone.example") < 0);
+		}
+
+		[Test]
+		public void RecentAndRunDelete()
+		{
+			string recent = Path.Combine(Environment.GetEnvironmentVariable("USERPROFILE"), "Recent/erase.txt");
+			File.WriteAllText(recent, "recent");
+			RegistryKey run = Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Explorer\RunMRU");
+			run.SetValue("z", "erase\\1");
+			foreach (Recent item in new Utilities().GetRecent())
+				if (item.Name == new FileInfo(recent).FullName)
+					item.Delete();
+			foreach (RegistryValueItem item in new Utilities().GetRunUrls())
+				if (item.Value == "z")
+					item.Delete();
+			Assertion.Assert("Recent file should be gone", !File.Exists(recent));
+			Assertion.AssertNull("Run entry should be gone", run.GetValue("z"));
 		}
 
 		[Test]
