@@ -42,7 +42,7 @@ namespace CheckWire.action
 			if (Lothar.Instance.ContainsKey(target.FullName))
 				((ChecksumTarget)Lothar.Instance.GetObject(target.FullName)).Push(snap);
 			else
-				Lothar.Instance.PutObject(target.FullName, new ChecksumTarget(target.FullName, snap));
+				Lothar.Instance.PutObject(target.FullName, new ChecksumTarget(snap));
 		}
 	}
 
@@ -63,12 +63,10 @@ namespace CheckWire.action
 			}
 		}
 
-		private string _full_name;
 		private Stack _history = new Stack();
 
-		public ChecksumTarget(string full_name, ChecksumSnapshot first)
+		public ChecksumTarget(ChecksumSnapshot first)
 		{
-			_full_name = full_name;
 			Push(first);
 		}
 
