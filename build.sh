@@ -59,11 +59,11 @@ cp "$NUNIT" "$OUT/"
 
 # The stand-in machine: drives are folders named "X:" in the working folder.
 # The stand-in user's profile sits in the profiles folder of drive C:, beside one that is no
-# user's; HOME and the registry are new for every run.
+# user's, with its Application Data; HOME and the registry are new for every run.
 rm -rf "$OUT/C:" "$OUT/c:"
 export USERPROFILE="$OUT/C:/Documents and Settings/tester"
-export SystemRoot="$OUT/C:/WINDOWS" ProgramFiles="$OUT/C:/Program Files"
-mkdir -p "$USERPROFILE/Local Settings/Temporary Internet Files" "$OUT/C:/Documents and Settings/All Users" "$SystemRoot" "$ProgramFiles"
+export SystemRoot="$OUT/C:/WINDOWS" ProgramFiles="$OUT/C:/Program Files" XDG_CONFIG_HOME="$USERPROFILE/Application Data"
+mkdir -p "$USERPROFILE/Local Settings/Temporary Internet Files" "$XDG_CONFIG_HOME" "$OUT/C:/Documents and Settings/All Users" "$SystemRoot" "$ProgramFiles"
 export HOME=$(mktemp -d)
 export MONO_REGISTRY_PATH=$HOME/registry
 export PATH="$OUT:$PATH"

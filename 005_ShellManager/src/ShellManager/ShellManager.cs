@@ -585,6 +585,7 @@ namespace ShellManager
 			{
 				this.Passwords.Clear();
 				this.Accounts.Clear();
+				this.CreditCards.Clear();
 			}
 		}
 

@@ -51,6 +51,9 @@ namespace ShellManager
 			entry.Site = "www.bank.example";
 			entry.RandomizePassword(12);
 			vault.Passwords.Add(entry);
+			CreditCardEntry card = new CreditCardEntry();
+			card.AccountNumber = "4111111111111111";
+			vault.CreditCards.Add(card);
 			vault.Save("key", file);
 
 			PasswordDatabase loaded = new PasswordDatabase();
@@ -61,6 +64,9 @@ namespace ShellManager
 			Assertion.Assert("Wrong password loads nothing", !wrong.RefersToSite(site));
 			loaded.Lock("key");
 			Assertion.Assert("Lock clears the entries", !loaded.Unlocked);
+			Assertion.AssertEquals("Lock clears the cards", 0, loaded.CreditCards.Accounts.Length);
+			loaded.Load("key");
+			Assertion.Assert("Lock saved the cards", Array.IndexOf(loaded.CreditCards.Accounts, card) >= 0);
 		}
 
 		[Test]
