@@ -116,7 +116,7 @@ static FILETIME to_filetime(long unix_seconds)
 }
 
 /* Copies the next entry that fits the search's pattern into info. */
-static int next_entry(search *s, INTERNET_CACHE_ENTRY_INFOA *info, uint32_t *size)
+int FindNextUrlCacheEntryA(search *s, INTERNET_CACHE_ENTRY_INFOA *info, uint32_t *size)
 {
 	for (; s->next < s->count; s->next++) {
 		entry *e = &s->entries[s->next];
@@ -143,11 +143,6 @@ static int next_entry(search *s, INTERNET_CACHE_ENTRY_INFOA *info, uint32_t *siz
 	return 0;
 }
 
-int FindNextUrlCacheEntryA(search *s, INTERNET_CACHE_ENTRY_INFOA *info, uint32_t *size)
-{
-	return next_entry(s, info, size);
-}
-
 int FindCloseUrlCache(search *s)
 {
 	free_entries(s->entries, s->count);
@@ -161,7 +156,7 @@ search *FindFirstUrlCacheEntryA(const char *pattern, INTERNET_CACHE_ENTRY_INFOA 
 	search *s = calloc(1, sizeof *s);
 	snprintf(s->pattern, sizeof s->pattern, "%s", pattern ? pattern : "");
 	s->count = read_index(s->entries);
-	if (!next_entry(s, info, size)) {
+	if (!FindNextUrlCacheEntryA(s, info, size)) {
 		int error = errno;
 		FindCloseUrlCache(s);
 		errno = error;
