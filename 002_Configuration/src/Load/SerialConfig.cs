@@ -14,7 +14,7 @@ namespace Configuration.Load
 		/// <summary>
 		/// Public field so XmlSerializer fills it; holds SerialConfigEntry items.
 		/// </summary>
-		public IList _configs = new ArrayList();
+		public ArrayList _configs = new ArrayList();
 
 		public SerialConfig ()
 		{}
