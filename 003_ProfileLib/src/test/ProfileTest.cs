@@ -121,7 +121,7 @@ namespace ProfileLib.test
 								1 + items.Length, l_before.event_count);
 							// Every item raises two info events, one from the list action and one
 							// from BuildProfileList, and one more is left from the cancelled run:
-							// 2 files give 5.
+							// the profile folder and its 2 files give 7.
 							Assertion.AssertEquals("Listener on GetProfileItems info event",
 								items.Length * 2 + 1, l_info.event_count);
 							Assertion.AssertEquals("Listener on GetProfileItems after event",
@@ -181,8 +181,9 @@ namespace ProfileLib.test
 								items.Length + 1, l_info.event_count);
 							Assertion.AssertEquals("Listener on DeleteProfile after event",
 								items.Length + 2, l_after.event_count);
+							// Two listings and this delete each raised one after-operation event.
 							Assertion.AssertEquals("Listener on GetProfileItems after operation",
-								items.Length, l_aop.event_count);
+								3, l_aop.event_count);
 
 							// try to add user again, make sure gone
 							try {
