@@ -113,7 +113,20 @@ namespace CheckWire
 					// examine all child files first and then the directory itself
 					foreach(FileSystemInfo fileInfo in dirInfo.GetFileSystemInfos())
 					{
-						CrawlingOnTarget(new ActionTarget(fileInfo));						
+						// A failure on one child is reported and its siblings are still crawled.
+						try 
+						{
+							CrawlingOnTarget(new ActionTarget(fileInfo));						
+						} 
+						catch (CancelException)
+						{
+							throw;
+						}
+						catch (Exception e) 
+						{
+							Console.WriteLine("\n\nCaught - " + e);
+							Trace.WriteLine(e);
+						}
 					}
 				} 
 				catch (CancelException)

@@ -55,6 +55,32 @@ namespace CheckWire.test
 		}
 
 
+		private int before_count = 0;
+
+		private ActionResponse FailFirst(object sender, ActionEventInfo e)
+		{
+			if (++before_count == 1)
+				throw new IOException("In use: " + e.name);
+			return new ActionResponse(true);
+		}
+
+		[Test]
+		public void CrawlerGoesOnAfterChildFailure()
+		{
+			string t1dir = "testcrawlfail";
+			TestUtil.CreateDirectory(t1dir);
+			TestUtil.CreateFile(t1dir + "/f1.txt");
+			TestUtil.CreateFile(t1dir + "/f2.txt");
+			ConfigManager.Instance.ClearAllExclusions();
+			BaseAction action1 = new ChecksumAction();
+			action1.BeforeAction += new ActionEventDelegate(FailFirst);
+			crawl.RegisterAction(action1);
+			crawl.AddTarget(new ActionTarget(new DirectoryInfo(t1dir)));
+			crawl.ExecuteCrawler();
+			// The first child fails; the other child and the folder are still reached.
+			Assertion.AssertEquals("Both children and the folder", 3, before_count);
+		}
+
 		[Test]
 		public void CrawlerTargetConfig()
 		{

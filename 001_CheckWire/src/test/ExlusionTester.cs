@@ -48,9 +48,9 @@ namespace CheckWire.test
 		[Test]
 		public void TestStringExclusion()
 		{
-			TestUtil.CreateDirectory("c:/test");
-			TestUtil.CreateDirectory("c:/test/target");
-			string full_name = @"c:/test/target/test";
+			TestUtil.CreateDirectory("test");
+			TestUtil.CreateDirectory("test/target");
+			string full_name = @"test/target/test";
 			string nameStored = TestUtil.CreateFile(full_name);
 			ActionTarget target = new ActionTarget(new FileInfo(full_name));
 			// The stored name is the full path returned by CreateFile, so it must match the
@@ -76,10 +76,10 @@ namespace CheckWire.test
 			
 			// A near-miss name must not match, so the match is not a prefix test.
 			string close_mismatch = "smurfz";
-			TestUtil.CreateFile(full_name);
+			TestUtil.CreateFile(close_mismatch);
 			ActionTarget no_match = new ActionTarget(new FileInfo(close_mismatch));
 
-			string close_mismatch2 = "smurfz";
+			string close_mismatch2 = "towelly";
 			TestUtil.CreateFile(close_mismatch2);
 			ActionTarget no_match2 = new ActionTarget(new FileInfo(close_mismatch2));
 				
