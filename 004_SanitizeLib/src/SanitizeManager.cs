@@ -182,6 +182,9 @@ namespace SanitizeLib
 			// Throws NullReferenceException on a null profile_init, unlike the other steps.
 			if (! profile_init.ResetAdmin)
 				return;
+			// An administrator with an empty password would be open to anyone.
+			if (profile_init.AdminPassword == null || profile_init.AdminPassword.Length == 0)
+				throw new ArgumentException("Reset Administrator needs a password", "profile_init");
 			
 			OnEvent(new ActionEventInfo("Starting", "", "Reset Administrator", ActionStatus.RUNNING) , BeforeOperation);	
 
@@ -202,16 +205,16 @@ namespace SanitizeLib
 
 			if (found)
 			{
-				OnEvent(new ActionEventInfo(ADMIN_UNAME, ADMIN_UNAME, "Clear Password", ActionStatus.RUNNING) , InfoItem);	
-				// An existing Administrator gets an empty password.
-				UserManagement.ChangeUserPasswd(ADMIN_UNAME, "");
+				OnEvent(new ActionEventInfo(ADMIN_UNAME, ADMIN_UNAME, "Set Password", ActionStatus.RUNNING) , InfoItem);	
+				// An existing Administrator gets the password the user chose.
+				UserManagement.ChangeUserPasswd(ADMIN_UNAME, profile_init.AdminPassword);
 			}
 			else
 			{
 				OnEvent(new ActionEventInfo(ADMIN_UNAME, ADMIN_UNAME, "Create Administer account", ActionStatus.RUNNING) , InfoItem);	
-				// Otherwise the account is created with an empty password and put in the
+				// Otherwise the account is created with that password and put in the
 				// Administrators group.
-				UserManagement.AddUser(ADMIN_UNAME, "");
+				UserManagement.AddUser(ADMIN_UNAME, profile_init.AdminPassword);
 				UserManagement.AddUserToGroup(ADMIN_UNAME, ADMIN_GROUP);
 			}
 			OnEvent(new ActionEventInfo("Completed", "", "Reset Administrator", ActionStatus.COMPLETED) , AfterOperation);	

@@ -4,16 +4,27 @@ using ShellManager;
 namespace SanitizeLib.init
 {
 	/// <summary>
-	/// Targets are UserProfile objects; ResetAdmin is read only by SanitizeManager.ResetAdmin.
+	/// Targets are UserProfile objects; ResetAdmin and AdminPassword are read only by
+	/// SanitizeManager.ResetAdmin.
 	/// </summary>
 	public class ProfileInit : BaseInit
 	{
 		private bool _reset_admin = false;
+		private string _admin_password = null;
 
 		public bool ResetAdmin
 		{
 			get{ return _reset_admin; }
 			set{ _reset_admin = value; }
+		}
+
+		/// <summary>
+		/// The password ResetAdmin gives the Administrator account; it may not be empty.
+		/// </summary>
+		public string AdminPassword
+		{
+			get{ return _admin_password; }
+			set{ _admin_password = value; }
 		}
 
 		/// <summary>

@@ -76,9 +76,16 @@ namespace SanitizeLib.test
 		{
 			ProfileInit init = new ProfileInit();
 			init.ResetAdmin = true;
+			try {
+				new SanitizeManager().ResetAdmin(init);
+				Assertion.Assert("An empty password should be refused", false);
+			} catch (System.ArgumentException) {}
+			init.AdminPassword = "Chosen 1";
 			new SanitizeManager().ResetAdmin(init);
 			RegistryKey admins = Registry.LocalMachine.OpenSubKey(@"SAM\Groups\" + SanitizeManager.ADMIN_GROUP);
 			Assertion.AssertNotNull("Administrator should be in Administrators", admins.GetValue(SanitizeManager.ADMIN_UNAME));
+			RegistryKey admin = Registry.LocalMachine.OpenSubKey(@"SAM\Users\" + SanitizeManager.ADMIN_UNAME);
+			Assertion.AssertEquals("Administrator gets the chosen password", "Chosen 1", admin.GetValue("Password"));
 		}
 	}
 }
