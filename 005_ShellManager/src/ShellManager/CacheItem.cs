@@ -74,10 +74,11 @@ namespace ShellManager {
         }
 
         /// <summary>
-        /// Clears all history, then removes each tracked item. Any exception is traced and
-        /// swallowed, and the remaining items are then skipped.
+        /// Clears all history, then removes each tracked item. An item that fails is traced and
+        /// the others are still removed; the last failure is then thrown to the caller.
         /// </summary>
         public override void Delete () {
+            Exception failure = null;
 
             try {
                 UrlHistory hist = new UrlHistory ();
@@ -85,25 +86,40 @@ namespace ShellManager {
                 hist2.ClearHistory ();
                 
                 foreach ( CacheItem cE in CacheItems ) {
-                    // History entries are removed through the history store by Site, not through
-                    // History.Delete.
-                    if ( cE is History ) {
-                        hist2.DeleteUrl ( cE.Site, 0 );
+                    try {
+                        // History entries are removed through the history store by Site, not
+                        // through History.Delete.
+                        if ( cE is History ) {
+                            hist2.DeleteUrl ( cE.Site, 0 );
+                        }
+                        else {
+                            cE.Delete();
+                        }
                     }
-                    else {
-                        cE.Delete();
+                    catch ( Exception ex ) {
+                        System.Diagnostics.Trace.WriteLine (ex);
+                        failure = ex;
                     }
                 }
 
                 // RegistryItems must hold only RegistryValueItem. Other types throw
-                // InvalidCastException, which the catch above swallows.
+                // InvalidCastException, which the catch below records.
                 foreach ( RegistryValueItem rvi in RegistryItems ) {
-                    rvi.Delete();
+                    try {
+                        rvi.Delete();
+                    }
+                    catch ( Exception ex ) {
+                        System.Diagnostics.Trace.WriteLine (ex);
+                        failure = ex;
+                    }
                 }
             }
             catch ( Exception ex ) {
                 System.Diagnostics.Trace.WriteLine (ex);
+                failure = ex;
             }
+            if ( failure != null )
+                throw failure;
         }
 
         public override string DescriptiveType {
@@ -228,9 +244,9 @@ namespace ShellManager {
 
         public override string Content {
             get {
-                // Requires ReadCookie to have filled _Content. Newlines become spaces for one-line
+                // Null when ReadCookie could not read the file. Newlines become spaces for one-line
                 // display.
-                return (_Content.Replace("\n", " " ) );
+                return (_Content == null ? null : _Content.Replace("\n", " " ) );
             }
         }
 

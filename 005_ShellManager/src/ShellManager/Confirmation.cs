@@ -136,6 +136,8 @@ namespace ShellManager
 			// label1 is private, so callers set the message only through Alert.
 			dlg.label1.Text = message;
 			dlg.ShowDialog();
+			// A closed modal form is not disposed by itself.
+			dlg.Dispose();
 			return(dlg.DialogResult);
 		}
 	}

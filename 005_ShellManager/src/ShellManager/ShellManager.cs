@@ -635,7 +635,9 @@ namespace ShellManager
 			}
 			catch(Exception x)
 			{
+				// Thrown on, so that Lock keeps the entries when they could not be saved.
 				Trace.WriteLine(x.ToString());
+				throw;
 			}
 		}
 
@@ -667,7 +669,9 @@ namespace ShellManager
 			}
 			catch(Exception x)
 			{
+				// A wrong password or a damaged file is the caller's to know.
 				Trace.WriteLine(x.ToString());
+				throw;
 			}
 		}
 
@@ -984,6 +988,9 @@ namespace ShellManager
 		{
 			Cookie[] cookies = new Utilities().GetCookies();
 			Assertion.Assert(cookies.Length>0);
+			Assertion.AssertNotNull("Content is read", cookies[0].Content);
+			File.Delete(cookies[0].Name);
+			Assertion.AssertNull("A cookie whose file is gone has no content", new Cookie(cookies[0].CacheEntry).Content);
 		}
 
 

@@ -60,8 +60,12 @@ namespace ShellManager
 			loaded.Load("key", file);
 			Assertion.Assert("Same password loads the entries", loaded.RefersToSite(site));
 			PasswordDatabase wrong = new PasswordDatabase();
-			wrong.Load("not the key", file);
-			Assertion.Assert("Wrong password loads nothing", !wrong.RefersToSite(site));
+			bool refused = false;
+			try { wrong.Load("not the key", file); } catch (Exception) { refused = true; }
+			Assertion.Assert("Wrong password is refused and loads nothing", refused && !wrong.RefersToSite(site));
+			bool failed = false;
+			try { vault.Save("key", "no such folder/vault.dat"); } catch (IOException) { failed = true; }
+			Assertion.Assert("A failed save is reported", failed);
 			loaded.Lock("key");
 			Assertion.Assert("Lock clears the entries", !loaded.Unlocked);
 			Assertion.AssertEquals("Lock clears the cards", 0, loaded.CreditCards.Accounts.Length);
